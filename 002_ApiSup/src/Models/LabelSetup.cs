@@ -8,7 +8,7 @@ namespace ApiSup.Models
     public static class LabelSetup
     {
         // Domain without forward slash
-        public const string DomainInfo = "https://tx.service.example";
+        public static string DomainInfo = "https://tx.service.example";
 
         public static int LabelId => 4062;
 

@@ -113,14 +113,14 @@ namespace ApiSup.Models
             Write(builder.ToString(), noTimeStamp);
         }
 
-        public static void Write(string text, bool noTimeStamp = false)
+        public static void Write(string Text, bool Everytime = false)
         {
             _buffer.Length = 0;
 
-            if (noTimeStamp)
-                _buffer.AppendLine(text);
+            if (Everytime)
+                _buffer.AppendLine(Text);
             else
-                _buffer.AppendFormat("[{0}] {1}{2}", DateTime.Now, text, Environment.NewLine);
+                _buffer.AppendFormat("[{0}] {1}{2}", DateTime.Now, Text, Environment.NewLine);
 
             if (_isConsole)
                 Console.Write(_buffer);

@@ -60,6 +60,15 @@ namespace ApiSup.Models
 
         public static async System.Threading.Tasks.Task SendData(StatisticsEndpoint statisticsEndpoint)
         {
+            var statistics = RetrieveStatistics(statisticsEndpoint);
+
+            // Kept in FilePath until the server has taken it
+            SaveJson(statistics);
+
+            var message = await new Adapter().RequestStatistics(statistics, statisticsEndpoint, CallbackStatistics);
+
+            if (!string.IsNullOrEmpty(message))
+                Delete(FilePath);
         }
 
 

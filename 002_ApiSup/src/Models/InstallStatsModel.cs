@@ -1,0 +1,9 @@
+namespace ApiSup.Models
+{
+    /// <summary>
+    /// Statistics posted at install.
+    /// </summary>
+    public class InstallStatsModel
+    {
+    }
+}

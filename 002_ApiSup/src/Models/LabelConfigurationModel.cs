@@ -1,0 +1,9 @@
+namespace ApiSup.Models
+{
+    /// <summary>
+    /// Configuration of the label.
+    /// </summary>
+    public class LabelConfigurationModel
+    {
+    }
+}

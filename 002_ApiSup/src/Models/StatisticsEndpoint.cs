@@ -1,0 +1,11 @@
+namespace ApiSup.Models
+{
+    /// <summary>
+    /// Occasion on which statistics are sent.
+    /// </summary>
+    public enum StatisticsEndpoint
+    {
+        ScanComplete,
+        Alive
+    }
+}
