@@ -19,13 +19,6 @@ namespace Backend.Tests
             LabelSetup.DomainInfo = "http://127.0.0.1:" + TargetStateCollection.FreePort();
         }
 
-        private static Task<CallbackMessage> Request(Target.ModelType modelType)
-        {
-            var done = new TaskCompletionSource<CallbackMessage>();
-            new Adapter().Request(modelType, done.SetResult);
-            return done.Task;
-        }
-
         [Fact]
         public async Task ReviverAndVpnApiFallBackToTheirFiles()
         {
@@ -40,9 +33,9 @@ namespace Backend.Tests
                 Target.ReviverConfiguration = null;
                 Target.VpnUserNameAndPassword = null;
 
-                Assert.False((await Request(Target.ModelType.Reviver)).JsonSuccess);
+                Assert.False((await TargetStateCollection.Request(Target.ModelType.Reviver)).JsonSuccess);
                 Assert.Equal("saved", Target.ReviverConfiguration.Key);
-                await Request(Target.ModelType.VpnApi);
+                await TargetStateCollection.Request(Target.ModelType.VpnApi);
                 Assert.Equal("pass", Target.VpnUserNameAndPassword.Password);
 
                 File.Delete(reviverFile);
@@ -50,9 +43,9 @@ namespace Backend.Tests
                 Target.ReviverConfiguration = null;
                 Target.VpnUserNameAndPassword = null;
 
-                await Request(Target.ModelType.Reviver);
+                await TargetStateCollection.Request(Target.ModelType.Reviver);
                 Assert.Equal(string.Empty, Target.ReviverConfiguration.Mark);
-                await Request(Target.ModelType.VpnApi);
+                await TargetStateCollection.Request(Target.ModelType.VpnApi);
                 Assert.Equal(string.Empty, Target.VpnUserNameAndPassword.UserName);
                 Assert.False(Target.VpnUserNameAndPassword.Success);
             }

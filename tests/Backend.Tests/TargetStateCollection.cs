@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading.Tasks;
+using ApiSup.Responses;
 using Xunit;
 
 namespace Backend.Tests
@@ -24,6 +26,14 @@ namespace Backend.Tests
             var port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
             return port;
+        }
+
+        // Adapter.Request is async void: its callback tells when it is done
+        public static Task<CallbackMessage> Request(Target.ModelType modelType)
+        {
+            var done = new TaskCompletionSource<CallbackMessage>();
+            new Adapter().Request(modelType, done.SetResult);
+            return done.Task;
         }
 
         public static string TempFolder()
