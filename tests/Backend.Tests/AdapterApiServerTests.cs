@@ -72,7 +72,7 @@ namespace Backend.Tests
         [Fact]
         public async Task LabelConfigIsSaved()
         {
-            Registry.CurrentUser.CreateSubKey(@"Software\Example Software Inc\QuadaVik Privacy Shield").DeleteValue("LabelConfig", false);
+            TargetStateCollection.DeleteLabelValue("LabelConfig");
             Target.LabelConfigurationModel = null;
 
             Assert.True((await RequestTask(Target.ModelType.LabelConfig, true)).JsonSuccess);
@@ -208,7 +208,7 @@ namespace Backend.Tests
             }
             finally
             {
-                Registry.CurrentUser.OpenSubKey(@"Software\Example Software Inc\QuadaVik Privacy Shield", true).DeleteValue("FoundIssues", false);
+                TargetStateCollection.DeleteLabelValue("FoundIssues");
             }
         }
     }

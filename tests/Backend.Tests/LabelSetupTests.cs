@@ -10,13 +10,10 @@ namespace Backend.Tests
     {
         private static void SetCustom1(int? value)
         {
-            using (var key = Registry.CurrentUser.CreateSubKey(@"Software\Example Software Inc\QuadaVik Privacy Shield"))
-            {
-                if (value == null)
-                    key.DeleteValue("Custom1", false);
-                else
-                    key.SetValue("Custom1", value.Value);
-            }
+            if (value == null)
+                TargetStateCollection.DeleteLabelValue("Custom1");
+            else
+                Registry.SetValue(TargetStateCollection.LabelKey, "Custom1", value.Value);
         }
 
         [Fact]

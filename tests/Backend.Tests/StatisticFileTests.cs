@@ -61,8 +61,7 @@ namespace Backend.Tests
                 StatisticFile.OnLoaded -= onLoaded;
                 StatisticFile.SoftwareVersion = null;
                 StatisticFile.Delete(StatisticFile.FilePath);
-                Registry.CurrentUser.OpenSubKey(@"Software\Example Software Inc\QuadaVik Privacy Shield", true)
-                    ?.DeleteValue("FoundIssues", false);
+                TargetStateCollection.DeleteLabelValue("FoundIssues");
             }
         }
     }

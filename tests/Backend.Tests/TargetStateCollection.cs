@@ -4,6 +4,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading.Tasks;
 using ApiSup.Responses;
+using Microsoft.Win32;
 using Xunit;
 
 namespace Backend.Tests
@@ -18,6 +19,14 @@ namespace Backend.Tests
         public const string Name = "Target state";
 
         public const string LabelKey = @"HKEY_CURRENT_USER\Software\Example Software Inc\QuadaVik Privacy Shield";
+
+        public static void DeleteLabelValue(string name)
+        {
+            using (var key = Registry.CurrentUser.CreateSubKey(@"Software\Example Software Inc\QuadaVik Privacy Shield"))
+            {
+                key.DeleteValue(name, false);
+            }
+        }
 
         public static int FreePort()
         {
