@@ -31,6 +31,7 @@ namespace Dalrotia.EndpointProtection
         /// <param name="token">The token to start the process with.</param>
         /// <param name="tokenOwnerPid">The pid of the token owner.</param>
         /// <returns>Returns the exit code of the process.</returns>
+        [Security(SecurityLevel.Administrator)]
         int LaunchTrustedProcess(string path, string parameters, int token, int tokenOwnerPid);
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Threading.Tasks;
 using ApiServer;
 using ApiSup.Models;
@@ -50,6 +51,7 @@ namespace Backend.Tests
             Target.IpCountryModel = null;
             Assert.True((await RequestTask(Target.ModelType.IpAddress, true)).JsonSuccess);
             Assert.NotNull(Target.IpCountryModel);
+            Assert.False(ServicePointManager.SecurityProtocol.HasFlag(SecurityProtocolType.Ssl3));
         }
 
         [Fact]
@@ -192,6 +194,9 @@ namespace Backend.Tests
             var kept = Directory.GetFiles(_posts).Single();
             Assert.Contains(Path.GetFileName(kept), answer);
             Assert.Equal("{}", File.ReadAllText(kept));
+
+            LabelSetup.DomainInfo = "http://127.0.0.1:" + TargetStateCollection.FreePort();
+            Assert.Equal(string.Empty, await new Adapter().RequestInstallStats(new InstallStatsModel(), m => { }));
         }
 
         [Fact]
@@ -205,9 +210,15 @@ namespace Backend.Tests
                 var kept = Directory.GetFiles(_posts, "statistics-*-scancomplete.json").Single();
                 Assert.Equal(5, JsonConvert.DeserializeObject<Statistics>(File.ReadAllText(kept)).ScanResultsCount);
                 Assert.False(File.Exists(StatisticFile.FilePath));
+
+                // Unreachable server: the statistics stay in the file for the next send
+                LabelSetup.DomainInfo = "http://127.0.0.1:" + TargetStateCollection.FreePort();
+                await StatisticFile.SendData(StatisticsEndpoint.Alive);
+                Assert.True(File.Exists(StatisticFile.FilePath));
             }
             finally
             {
+                StatisticFile.Delete(StatisticFile.FilePath);
                 TargetStateCollection.DeleteLabelValue("FoundIssues");
             }
         }

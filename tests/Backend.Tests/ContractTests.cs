@@ -29,6 +29,7 @@ namespace Backend.Tests
             Assert.Equal(SecurityLevel.System, Security(uninstall).Level);
             Assert.Equal("sdk.secureuninstall", Security(uninstall).Permission);
             Assert.Equal(600000, uninstall.GetCustomAttribute<ResponseTimeoutAttribute>().Milliseconds);
+            Assert.Equal(SecurityLevel.Administrator, Security(typeof(ITrustedProcessLauncher).GetMethod("LaunchTrustedProcess")).Level);
 
             Assert.NotNull(typeof(IScanner).GetCustomAttribute<SupportMultipleInstancesAttribute>());
             Assert.All(typeof(IScanner).GetEvents(),

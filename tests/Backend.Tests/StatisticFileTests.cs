@@ -54,7 +54,10 @@ namespace Backend.Tests
                 Assert.Equal("saved", saved.SoftwareVersion);
                 Assert.Equal(9, saved.ScanResultsCount);
 
-                Assert.Equal("ScanComplete,Alive,ScanComplete", string.Join(",", loaded));
+                File.WriteAllText(StatisticFile.FilePath, "{ not json");
+                Assert.Equal("1.2.3", StatisticFile.Load(StatisticsEndpoint.Alive).SoftwareVersion);
+
+                Assert.Equal("ScanComplete,Alive,ScanComplete,Alive", string.Join(",", loaded));
             }
             finally
             {

@@ -168,7 +168,11 @@ namespace ApiSup.Models
                 throw new SystemException("Stream did not contain properly formatted byte array");
             }
 
-            var buffer = new byte[BitConverter.ToInt32(rawLength, 0)];
+            var length = BitConverter.ToInt32(rawLength, 0);
+            if (length < 0 || length > s.Length - s.Position)
+                throw new SystemException("Stream did not contain properly formatted byte array");
+
+            var buffer = new byte[length];
 
             if (s.Read(buffer, 0, buffer.Length) != buffer.Length)
                 throw new SystemException("Did not read byte array properly");

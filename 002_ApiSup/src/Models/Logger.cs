@@ -44,16 +44,16 @@ namespace ApiSup.Models
 
                         int max = 0;
 
-                        var files = Directory.GetFiles(Path.GetDirectoryName(_logFile), name + "*");
+                        var files = Directory.GetFiles(Path.GetDirectoryName(Path.GetFullPath(_logFile)), name + "*");
                         foreach (var file in files)
                         {
-                            var current = file.LastIndexOf('.') - 1;
+                            var current = file.Length - ext.Length - 1;
 
                             while (char.IsNumber(file[current]))
                                 current--;
 
                             var numberStr = file.Substring(current + 1);
-                            var number = numberStr.Remove(numberStr.IndexOf('.'));
+                            var number = numberStr.Substring(0, numberStr.Length - ext.Length);
 
                             int num = 0;
                             int.TryParse(number, out num);
@@ -64,7 +64,7 @@ namespace ApiSup.Models
 
                         max++;
 
-                        var newFileName = Path.GetDirectoryName(_logFile) + "\\" + name + max.ToString() + ext;
+                        var newFileName = Path.GetDirectoryName(Path.GetFullPath(_logFile)) + "\\" + name + max.ToString() + ext;
 
                         File.Copy(_logFile, newFileName, true);
                         File.WriteAllText(_logFile, string.Empty);
@@ -98,7 +98,7 @@ namespace ApiSup.Models
 
         public static void Write(string message, string[] args, bool noTimeStamp = false)
         {
-            var builder = new StringBuilder("Started with params: ");
+            var builder = new StringBuilder(message + " Started with params: ");
             foreach (var arg in args)
             {
                 builder.Append(arg);

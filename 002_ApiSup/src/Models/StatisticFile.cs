@@ -125,6 +125,7 @@ namespace ApiSup.Models
                 catch (Exception e)
                 {
                     Logger.Write(e.Message);
+                    statisticsLoad = RetrieveStatistics(statisticsEndpoint);
                 }
             }
             else

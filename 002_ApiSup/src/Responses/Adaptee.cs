@@ -12,8 +12,7 @@ namespace ApiSup.Responses
         {
             // Only add if secure 
             System.Net.ServicePointManager.Expect100Continue = true;
-            System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Ssl3
-                                | System.Net.SecurityProtocolType.Tls | System.Net.SecurityProtocolType.Tls11 | System.Net.SecurityProtocolType.Tls12;
+            System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls | System.Net.SecurityProtocolType.Tls11 | System.Net.SecurityProtocolType.Tls12;
             using (var client = new HttpClient())
             {
                 client.Timeout = TimeSpan.FromSeconds(20);  // Timeout is 20s
@@ -53,8 +52,7 @@ namespace ApiSup.Responses
         {
             // Only add if secure 
             System.Net.ServicePointManager.Expect100Continue = true;
-            System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Ssl3
-                                | System.Net.SecurityProtocolType.Tls | System.Net.SecurityProtocolType.Tls11 | System.Net.SecurityProtocolType.Tls12;
+            System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls | System.Net.SecurityProtocolType.Tls11 | System.Net.SecurityProtocolType.Tls12;
 
             var postData = new StringContent(JsonConvert.SerializeObject(keyActivateModel), Encoding.UTF8, "application/json");
 
@@ -79,8 +77,7 @@ namespace ApiSup.Responses
         {
             // Only add if secure 
             System.Net.ServicePointManager.Expect100Continue = true;
-            System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Ssl3
-                                | System.Net.SecurityProtocolType.Tls | System.Net.SecurityProtocolType.Tls11 | System.Net.SecurityProtocolType.Tls12;
+            System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls | System.Net.SecurityProtocolType.Tls11 | System.Net.SecurityProtocolType.Tls12;
             
             var postData = new StringContent(JsonConvert.SerializeObject(installStatsModel), Encoding.UTF8, "application/json");
             
@@ -104,8 +101,7 @@ namespace ApiSup.Responses
         {
             // Only add if secure 
             System.Net.ServicePointManager.Expect100Continue = true;
-            System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Ssl3
-                                | System.Net.SecurityProtocolType.Tls | System.Net.SecurityProtocolType.Tls11 | System.Net.SecurityProtocolType.Tls12;
+            System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls | System.Net.SecurityProtocolType.Tls11 | System.Net.SecurityProtocolType.Tls12;
 
             var postData = new StringContent(JsonConvert.SerializeObject(statisticsModel), Encoding.UTF8, "application/json");
 

@@ -658,7 +658,7 @@ namespace ApiSup.Responses
 
             callback(callbackMessage);
 
-            if (specificRequest != null)
+            if (specificRequest != null && specificRequest.Status == TaskStatus.RanToCompletion)
             {
                 return specificRequest.Result;
             }
@@ -743,7 +743,7 @@ namespace ApiSup.Responses
             }
 
             CallbackMessageStatistics result = null;
-            if (specificRequest != null)
+            if (specificRequest != null && specificRequest.Status == TaskStatus.RanToCompletion)
             {
                 result = JsonConvert.DeserializeObject<CallbackMessageStatistics>(specificRequest.Result);
             }
