@@ -41,10 +41,11 @@ namespace ApiSup.Models
                     {
                         var name = Path.GetFileNameWithoutExtension(logFilePath);
                         var ext = Path.GetExtension(logFilePath);
+                        var folder = Path.GetDirectoryName(Path.GetFullPath(_logFile));
 
                         int max = 0;
 
-                        var files = Directory.GetFiles(Path.GetDirectoryName(Path.GetFullPath(_logFile)), name + "*");
+                        var files = Directory.GetFiles(folder, name + "*");
                         foreach (var file in files)
                         {
                             var current = file.Length - ext.Length - 1;
@@ -64,7 +65,7 @@ namespace ApiSup.Models
 
                         max++;
 
-                        var newFileName = Path.GetDirectoryName(Path.GetFullPath(_logFile)) + "\\" + name + max.ToString() + ext;
+                        var newFileName = folder + "\\" + name + max.ToString() + ext;
 
                         File.Copy(_logFile, newFileName, true);
                         File.WriteAllText(_logFile, string.Empty);
