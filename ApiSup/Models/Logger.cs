@@ -114,14 +114,14 @@ namespace ApiSup.Models
             Write(builder.ToString(), noTimeStamp);
         }
 
-        public static void Write(string Text, bool Everytime = false)
+        public static void Write(string text, bool noTimeStamp = false)
         {
             _buffer.Length = 0;
 
-            if (Everytime)
-                _buffer.AppendLine(Text);
+            if (noTimeStamp)
+                _buffer.AppendLine(text);
             else
-                _buffer.AppendFormat("[{0}] {1}{2}", DateTime.Now, Text, Environment.NewLine);
+                _buffer.AppendFormat("[{0}] {1}{2}", DateTime.Now, text, Environment.NewLine);
 
             if (_isConsole)
                 Console.Write(_buffer);

@@ -39,7 +39,7 @@ namespace ApiSup.Responses
                     }
                     catch (Exception exception)
                     {
-                        Logger.Write(Text: "Exception model " + modelType.ToString() + " Exception message: " + exception.Message, Everytime: false);
+                        Logger.Write(text: "Exception model " + modelType.ToString() + " Exception message: " + exception.Message, noTimeStamp: false);
                     }
                     callback(callbackMessage2);
                     break;
@@ -79,7 +79,7 @@ namespace ApiSup.Responses
                     }
                     catch (Exception exception)
                     {
-                        Logger.Write(Text: "Exception model " + modelType.ToString() + " Exception message: " + exception.Message, Everytime: false);
+                        Logger.Write(text: "Exception model " + modelType.ToString() + " Exception message: " + exception.Message, noTimeStamp: false);
                     }
 
                     if (Target.ReviverConfiguration==null)
@@ -125,7 +125,7 @@ namespace ApiSup.Responses
                     }
                     catch (Exception exception)
                     {
-                        Logger.Write(Text: "Exception model " + modelType.ToString() + " Exception message: " + exception.Message, Everytime: false);
+                        Logger.Write(text: "Exception model " + modelType.ToString() + " Exception message: " + exception.Message, noTimeStamp: false);
                     }
                     callback(callbackMessage4);
                     break;
@@ -166,7 +166,7 @@ namespace ApiSup.Responses
                     }
                     catch (Exception exception)
                     {
-                        Logger.Write(Text: "Exception model " + modelType.ToString() + " Exception message: " + exception.Message, Everytime: false);
+                        Logger.Write(text: "Exception model " + modelType.ToString() + " Exception message: " + exception.Message, noTimeStamp: false);
                     }
                     if (Target.VpnUserNameAndPassword==null)
                     {
@@ -222,7 +222,7 @@ namespace ApiSup.Responses
                     }
                     catch (Exception exception)
                     {
-                        Logger.Write(Text: "Exception model " + modelType.ToString() + " Exception message: " + exception.Message, Everytime: false);
+                        Logger.Write(text: "Exception model " + modelType.ToString() + " Exception message: " + exception.Message, noTimeStamp: false);
                     }
                     callback(callbackMessage);
                     return !callbackMessage.JsonSuccess || Target.IsAllowedWithKey != null && Target.IsAllowedWithKey.Allowed;
@@ -256,7 +256,7 @@ namespace ApiSup.Responses
                     }
                     catch (Exception exception)
                     {
-                        Logger.Write(Text: "Exception model " + modelType.ToString() + " Exception message: " + exception.Message, Everytime: false);
+                        Logger.Write(text: "Exception model " + modelType.ToString() + " Exception message: " + exception.Message, noTimeStamp: false);
                     }
                     callback(callbackMessage);
                     return !callbackMessage.JsonSuccess || Target.IsAllowedWithKey != null && Target.IsAllowedWithKey.Allowed;
@@ -289,7 +289,7 @@ namespace ApiSup.Responses
                     }
                     catch (Exception exception)
                     {
-                        Logger.Write(Text: "Exception model " + modelType.ToString() + " Exception message: " + exception.Message, Everytime: false);
+                        Logger.Write(text: "Exception model " + modelType.ToString() + " Exception message: " + exception.Message, noTimeStamp: false);
                     }
                     callback(callbackMessage2);
                     return callbackMessage2.JsonSuccess;
@@ -320,7 +320,7 @@ namespace ApiSup.Responses
                     }
                     catch (Exception exception)
                     {
-                        Logger.Write(Text: "Exception model " + modelType.ToString() + " Exception message: " + exception.Message, Everytime: false);
+                        Logger.Write(text: "Exception model " + modelType.ToString() + " Exception message: " + exception.Message, noTimeStamp: false);
                     }
                     callback(callbackMessage1);
                     return callbackMessage1.JsonSuccess;
@@ -352,7 +352,7 @@ namespace ApiSup.Responses
                     }
                     catch (Exception exception)
                     {
-                        Logger.Write(Text: "Exception model " + modelType.ToString() + " Exception message: " + exception.Message, Everytime: false);
+                        Logger.Write(text: "Exception model " + modelType.ToString() + " Exception message: " + exception.Message, noTimeStamp: false);
                     }
 
                     if(Target.LabelConfigurationModel==null)
@@ -387,7 +387,7 @@ namespace ApiSup.Responses
                     }
                     catch (Exception exception)
                     {
-                        Logger.Write(Text: "Exception model " + modelType.ToString() + " Exception message: " + exception.Message, Everytime: false);
+                        Logger.Write(text: "Exception model " + modelType.ToString() + " Exception message: " + exception.Message, noTimeStamp: false);
                     }
                     callback(callbackMessage7);
                     return callbackMessage7.JsonSuccess;
@@ -416,7 +416,7 @@ namespace ApiSup.Responses
                     }
                     catch(Exception exception)
                     {
-                        Logger.Write(Text: "Exception model " + modelType.ToString() + " Exception message: " + exception.Message, Everytime: false);
+                        Logger.Write(text: "Exception model " + modelType.ToString() + " Exception message: " + exception.Message, noTimeStamp: false);
                     }
 
                     if(Target.IsRegisteredModel==null)
@@ -438,7 +438,7 @@ namespace ApiSup.Responses
                             }
                             catch(Exception exception)
                             {
-                                Logger.Write(Text: "Exception model IsRegisteredModel == null " + modelType.ToString() + " Exception message: " + exception.Message, Everytime: false);
+                                Logger.Write(text: "Exception model IsRegisteredModel == null " + modelType.ToString() + " Exception message: " + exception.Message, noTimeStamp: false);
                             }
                         }
                     }
@@ -449,7 +449,7 @@ namespace ApiSup.Responses
                     }
                     catch(Exception exception)
                     {
-                        Logger.Write(Text: "Exception model InnerTask " + modelType.ToString() + " Exception message: " + exception.Message, Everytime: false);
+                        Logger.Write(text: "Exception model InnerTask " + modelType.ToString() + " Exception message: " + exception.Message, noTimeStamp: false);
                     }
                     callback(callbackMessage8);
                     return Target.IsRegisteredModel != null && Target.IsRegisteredModel.IsRegistered;
@@ -478,7 +478,7 @@ namespace ApiSup.Responses
                     }
                     catch (Exception exception)
                     {
-                        Logger.Write(Text: "Exception model " + modelType.ToString() + " Exception message: " + exception.Message, Everytime: false);
+                        Logger.Write(text: "Exception model " + modelType.ToString() + " Exception message: " + exception.Message, noTimeStamp: false);
                     }
                     if(Target.IsFirstRun != null && Target.IsFirstRun.Success)
                     {
@@ -512,7 +512,7 @@ namespace ApiSup.Responses
                     }
                     catch (Exception exception)
                     {
-                        Logger.Write(Text: "Exception model " + modelType.ToString() + " Exception message: " + exception.Message, Everytime: false);
+                        Logger.Write(text: "Exception model " + modelType.ToString() + " Exception message: " + exception.Message, noTimeStamp: false);
                     }
                     if (Target.IsFirstRun.Success)
                     {
@@ -557,7 +557,7 @@ namespace ApiSup.Responses
                     }
                     catch (Exception exception)
                     {
-                        Logger.Write(Text: "Exception model " + modelType.ToString() + " Exception message: " + exception.Message, Everytime: false);
+                        Logger.Write(text: "Exception model " + modelType.ToString() + " Exception message: " + exception.Message, noTimeStamp: false);
                     }
 
                     if (Target.ReviverConfiguration==null)
@@ -620,7 +620,7 @@ namespace ApiSup.Responses
                 }
                 catch (Exception exception)
                 {
-                    Logger.Write(Text: "Exception model " + modelType.ToString() + " Exception message: " + exception.Message, Everytime: false);
+                    Logger.Write(text: "Exception model " + modelType.ToString() + " Exception message: " + exception.Message, noTimeStamp: false);
                 }
                 await this.InnerTask(modelType);
                 action(callbackMessage);
@@ -653,7 +653,7 @@ namespace ApiSup.Responses
             }
             catch (Exception exception)
             {
-                Logger.Write(Text: "Exception model " + modelType.ToString() + " Exception message: " + exception.Message, Everytime: false);
+                Logger.Write(text: "Exception model " + modelType.ToString() + " Exception message: " + exception.Message, noTimeStamp: false);
             }
 
             callback(callbackMessage);
@@ -703,7 +703,7 @@ namespace ApiSup.Responses
                 }
                 catch (Exception exception)
                 {
-                    Logger.Write(Text: "Exception RequestLicenseStatus " + Target.ModelType.LicenseStatusPre.ToString() + " Exception message: " + exception.Message, Everytime: false);
+                    Logger.Write(text: "Exception RequestLicenseStatus " + Target.ModelType.LicenseStatusPre.ToString() + " Exception message: " + exception.Message, noTimeStamp: false);
                 }
                 callback(callbackMessage);
                 return callbackMessage.JsonSuccess && callbackMessage.KeyStatusExMessage.Status==KeyStatusEnumEx.KeyFree;
@@ -739,7 +739,7 @@ namespace ApiSup.Responses
             }
             catch (Exception exception)
             {
-                Logger.Write(Text: "Exception model " + modelType.ToString() + " Exception message: " + exception.Message, Everytime: false);
+                Logger.Write(text: "Exception model " + modelType.ToString() + " Exception message: " + exception.Message, noTimeStamp: false);
             }
 
             CallbackMessageStatistics result = null;
@@ -767,7 +767,7 @@ namespace ApiSup.Responses
                 }
                 catch (Exception e) 
                 {
-                    Logger.Write(Text: "Exception RetryOnFault " + e.Message, Everytime: false);
+                    Logger.Write(text: "Exception RetryOnFault " + e.Message, noTimeStamp: false);
                     if (i == maxTries - 1)
                         throw;
                     await Task.Delay(200);

@@ -13,7 +13,7 @@ namespace Backend.Tests
             var path = Path.Combine(TargetStateCollection.TempFolder(), "app.log");
 
             Assert.True(Logger.Open(path));
-            Logger.Write(Text: "first line", Everytime: false);
+            Logger.Write(text: "first line", noTimeStamp: false);
             Logger.Write("plain line", true);
             Logger.Write("failure", "what went wrong");
             Logger.Close();
