@@ -184,11 +184,11 @@ namespace ApiSup.Models
         public static String EncryptStringAES_CryptoJS_Formated(string text)
         {
             var passPhrase = "<AES-PASSPHRASE>";
-            var sub1 = Encoding.UTF8.GetBytes(passPhrase); // byte array must be 16 bytes
-            var sub2 = Encoding.UTF8.GetBytes(passPhrase); // byte array must be 16 bytes
+            var key = Encoding.UTF8.GetBytes(passPhrase); // byte array must be 16 bytes
+            var iv = Encoding.UTF8.GetBytes(passPhrase); // byte array must be 16 bytes
 
 
-            return Convert.ToBase64String(EncryptStringToBytes(text, sub1, sub2));
+            return Convert.ToBase64String(EncryptStringToBytes(text, key, iv));
         }
 
 

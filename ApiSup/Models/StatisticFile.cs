@@ -35,8 +35,6 @@ namespace ApiSup.Models
 
         private static Statistics RetrieveStatistics(StatisticsEndpoint statisticsEndpoint)
         {
-            var endpoint = statisticsEndpoint;
-
             Logger.Write("RetrieveStatistics: " + statisticsEndpoint.ToString());
 
             var statistics = Target.RetrieveStatistics();
@@ -46,10 +44,10 @@ namespace ApiSup.Models
             var isParsed = Int32.TryParse(Target.LoadFoundIssuesFromRegistry(), out var value);
 
             statistics.FutureScanDate = futureScanDate;
-            statistics.LastScanDate = endpoint == StatisticsEndpoint.ScanComplete
+            statistics.LastScanDate = statisticsEndpoint == StatisticsEndpoint.ScanComplete
                 ? DateTime.Now.ToLocalTime().ToString("o")
                 : null;
-            statistics.ScanResultsCount = endpoint == StatisticsEndpoint.ScanComplete
+            statistics.ScanResultsCount = statisticsEndpoint == StatisticsEndpoint.ScanComplete
                 ? isParsed ? value : (int?) null
                 : null;
 
@@ -72,7 +70,7 @@ namespace ApiSup.Models
         }
 
 
-        private static void SaveJson(Statistics retrieveStatistics)
+        private static void SaveJson(Statistics statistics)
         {
             try
             {
@@ -84,7 +82,7 @@ namespace ApiSup.Models
                 using (StreamWriter sw = new StreamWriter(FilePath))
                 using (JsonWriter writer = new JsonTextWriter(sw))
                 {
-                    serializer.Serialize(writer, retrieveStatistics);
+                    serializer.Serialize(writer, statistics);
                 }
             }
             catch (Exception e)
@@ -108,8 +106,7 @@ namespace ApiSup.Models
 
         public static Statistics Load(StatisticsEndpoint endpoint)
         {
-            var statisticsEndpoint = endpoint;
-            var statisticsLoad = (Statistics) null;
+            Statistics statisticsLoad = null;
 
             if (File.Exists(FilePath))
             {
@@ -119,21 +116,21 @@ namespace ApiSup.Models
 
                     if (statisticsLoad == null)
                     {
-                        statisticsLoad = RetrieveStatistics(statisticsEndpoint);
+                        statisticsLoad = RetrieveStatistics(endpoint);
                     }
                 }
                 catch (Exception e)
                 {
                     Logger.Write(e.Message);
-                    statisticsLoad = RetrieveStatistics(statisticsEndpoint);
+                    statisticsLoad = RetrieveStatistics(endpoint);
                 }
             }
             else
             {
-                statisticsLoad = RetrieveStatistics(statisticsEndpoint);
+                statisticsLoad = RetrieveStatistics(endpoint);
             }
 
-            OnLoaded?.Invoke(statisticsLoad, statisticsEndpoint);
+            OnLoaded?.Invoke(statisticsLoad, endpoint);
 
             return statisticsLoad;
         }
@@ -202,8 +199,7 @@ namespace ApiSup.Models
                 {
                     if (task.Name.StartsWith(ScanTaskNamePrefix))
                     {
-                        var dateTime = task.NextRunTime;
-                        dates.Add(dateTime);
+                        dates.Add(task.NextRunTime);
                     }
                 }
             }

@@ -398,8 +398,7 @@ namespace ApiSup.Responses
                     {
                         Task<string> SpecificRequest8()
                         {
-                            var urlStringRequest = CreateUrlStringRequest(modelType);
-                            return adaptee.SpecificRequest(urlStringRequest);
+                            return adaptee.SpecificRequest(CreateUrlStringRequest(modelType));
                         }
                         await RetryOnFault(() =>
                                            {
@@ -433,8 +432,7 @@ namespace ApiSup.Responses
                             if(!string.IsNullOrWhiteSpace(registrationKey))
                             try
                             {
-                                var regValue = Convert.ToInt32(registrationKey.Substring(6, 5));
-                                Target.IsRegisteredModel.RegistrationLevel = regValue;
+                                Target.IsRegisteredModel.RegistrationLevel = Convert.ToInt32(registrationKey.Substring(6, 5));
                             }
                             catch(Exception exception)
                             {
@@ -719,9 +717,8 @@ namespace ApiSup.Responses
 
         public override async Task<string> RequestStatistics(Statistics               model, StatisticsEndpoint statisticsEndpoint,Action<CallbackMessageStatistics> action)
         {
-            var position = statisticsEndpoint;
             var modelType = Target.ModelType.Statistics;
-            var apiStringFormat = Target.ApiStringFormatStatistics(modelType,position);
+            var apiStringFormat = Target.ApiStringFormatStatistics(modelType,statisticsEndpoint);
             Task<string> specificRequest = null;
             var callbackMessage = new CallbackMessageStatistics();
             try
