@@ -45,7 +45,7 @@ namespace Backend.Tests
         public void RegistryDateTimeAsStringRoundTripsInBothForms()
         {
             var when = new DateTime(2026, 12, 14, 10, 30, 15, DateTimeKind.Utc);
-            var subKey = @"Software\Example Software Inc\QuadaVik Privacy Shield\DateTests";
+            var subKey = TargetStateCollection.LabelSubKey + @"\DateTests";
             try
             {
                 RegistryDateTimeAsString.SaveDateTimeAsString(@"HKEY_CURRENT_USER\" + subKey, "ByPath", when);

@@ -18,11 +18,13 @@ namespace Backend.Tests
     {
         public const string Name = "Target state";
 
-        public const string LabelKey = @"HKEY_CURRENT_USER\Software\Example Software Inc\QuadaVik Privacy Shield";
+        public const string LabelSubKey = @"Software\Example Software Inc\QuadaVik Privacy Shield";
+
+        public const string LabelKey = @"HKEY_CURRENT_USER\" + LabelSubKey;
 
         public static void DeleteLabelValue(string name)
         {
-            using (var key = Registry.CurrentUser.CreateSubKey(@"Software\Example Software Inc\QuadaVik Privacy Shield"))
+            using (var key = Registry.CurrentUser.CreateSubKey(LabelSubKey))
             {
                 key.DeleteValue(name, false);
             }
